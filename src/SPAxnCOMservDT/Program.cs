@@ -60,7 +60,7 @@ namespace SPAxnCOMservDT
                                 logger = new Logger("SPAxnCOMservDT", parameters[1], (LogLevel)level);
                             }
                             var type = Type.GetTypeFromCLSID(new Guid("E361B520-0C66-4D6C-8530-D576089E09D6"));
-                            analyzer = (SpectraPLUS_DTClass)Activator.CreateInstance(type);
+                            analyzer = (SpectraPLUS_DTClass)Activator.CreateInstance(type ?? typeof(SpectraPLUS_DTClass));
                             if (logger != null)
                                 logger.Info("Created SpectraPLUS_DTClass object");
                         }
@@ -108,6 +108,8 @@ namespace SPAxnCOMservDT
             {"RecordEnable", () => RecordEnable()},
             {"RecordDisable", () => RecordDisable()},
             {"SetMode", () => SetMode()},
+            {"ChannelEnable", () => ChannelEnable()},
+            {"ChannelDisable", () => ChannelDisable()},
             {"FileOpen", () => FileOpen()},
             {"FileSave", () => FileSave()},
             {"FileClose", () => FileClose()},

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using NAudio.Wave;
 
 namespace SpectraPLUS_DTAutomationLib
 {
@@ -13,10 +14,78 @@ namespace SpectraPLUS_DTAutomationLib
         private readonly Dictionary<int, string> metadata = new Dictionary<int, string>();
         private int running;
         private uint lines;
+        private readonly Dictionary<int, Channel> channels = new Dictionary<int, Channel>();
+        private float[] clipboard = new float[0];
+
+        private class Channel
+        {
+            public float[] Samples = new float[0];
+            public int Rate;
+            public int Position;
+            public int FFTCount;
+            public int OverloadCount;
+        }
 
         private void Store(string key, params object[] values)
         {
             settings[key] = String.Join(",", values);
+        }
+
+        private float Setting(string key, float fallback)
+        {
+            return settings.ContainsKey(key) ? Single.Parse(settings[key].Split(',')[0]) : fallback;
+        }
+
+        private Channel Ch(int channel)
+        {
+            return channels.TryGetValue(channel, out Channel c) ? c : channels[channel] = new Channel();
+        }
+
+        private int FFTSize(int channel)
+        {
+            return (int)Setting("FFTsize." + channel, 1024);
+        }
+
+        private int RateOf(int channel)
+        {
+            return Ch(channel).Samples.Length > 0 ? Ch(channel).Rate : (int)Setting("SamplingRate", 48000);
+        }
+
+        private int ToSample(int channel, float seconds)
+        {
+            return (int)Math.Round(seconds * RateOf(channel));
+        }
+
+        private static float[] Block(float[] samples, long start, int size)
+        {
+            return Enumerable.Range(0, size).Select(i => start + i < samples.Length ? samples[start + i] : 0f).ToArray();
+        }
+
+        // Analyses the file one FFT block at a time from start, up to stop or the end of the file.
+        private void Walk(int channel, long start, long stop)
+        {
+            Channel c = Ch(channel);
+            int size = FFTSize(channel);
+            for (long i = start; i < Math.Min(stop, c.Samples.Length); i += size)
+            {
+                float[] block = Block(c.Samples, i, size);
+                c.FFTCount++;
+                c.OverloadCount += block.Count(x => Math.Abs(x) >= 1);
+                c.Position = (int)Math.Min(i + size, c.Samples.Length);
+            }
+        }
+
+        private void Series(int channel, int start, int stop, ref Array times, ref Array data)
+        {
+            float rate = RateOf(channel);
+            data = Ch(channel).Samples[start..stop];
+            times = Enumerable.Range(start, stop - start).Select(i => i / rate).ToArray();
+        }
+
+        private void Edit(int channel, IEnumerable<float> samples)
+        {
+            Ch(channel).Samples = samples.ToArray();
+            Ch(channel).Position = Math.Min(Ch(channel).Position, Ch(channel).Samples.Length);
         }
 
         public void Run() { running = 1; }
@@ -27,21 +96,40 @@ namespace SpectraPLUS_DTAutomationLib
         public void SetMode(int mode) { Store("Mode", mode); }
         public void ChannelEnable(int channel_ext) { Store("Channel." + channel_ext, "Enable"); }
         public void ChannelDisable(int channel_ext) { Store("Channel." + channel_ext, "Disable"); }
-        public void FileOpen(int channel, string wav_filename) { throw new NotImplementedException(); }
-        public void FileSave(int channel, string wav_filename) { throw new NotImplementedException(); }
-        public void FileClose(int channel) { throw new NotImplementedException(); }
-        public void FileRewind(int channel) { throw new NotImplementedException(); }
-        public void FileForward(int channel) { throw new NotImplementedException(); }
-        public void FileGoToTime(int channel, float seconds) { throw new NotImplementedException(); }
-        public void FileGoToSample(int channel, uint sample) { throw new NotImplementedException(); }
-        public void FilePlaySegmentTime(int channel, float start_seconds, float stop_seconds) { throw new NotImplementedException(); }
-        public void FilePlaySegmentSample(int channel, uint start_sample, uint stop_sample) { throw new NotImplementedException(); }
-        public void FileFilterSegmentTime(int channel, float start_seconds, float stop_seconds) { throw new NotImplementedException(); }
-        public void FileFilterSegmentSample(int channel, uint start_sample, uint stop_sample) { throw new NotImplementedException(); }
-        public void FileProcessSegmentTime(int channel, float start_seconds, float stop_seconds) { throw new NotImplementedException(); }
-        public void FileProcessSegmentSample(int channel, uint start_sample, uint stop_sample) { throw new NotImplementedException(); }
-        public void FileStep(int numFFTSteps) { throw new NotImplementedException(); }
-        public void ResetOverloadCount() { throw new NotImplementedException(); }
+
+        public void FileOpen(int channel, string wav_filename)
+        {
+            using (var reader = new WaveFileReader(wav_filename))
+            {
+                var samples = new List<float>();
+                for (float[] frame = reader.ReadNextSampleFrame(); frame != null; frame = reader.ReadNextSampleFrame())
+                    samples.Add(frame[0]);
+                Ch(channel).Samples = samples.ToArray();
+                Ch(channel).Rate = reader.WaveFormat.SampleRate;
+                Ch(channel).Position = 0;
+            }
+        }
+
+        public void FileSave(int channel, string wav_filename) { using (var writer = new WaveFileWriter(wav_filename, new WaveFormat(Ch(channel).Rate, 16, 1))) writer.WriteSamples(Ch(channel).Samples, 0, Ch(channel).Samples.Length); }
+        public void FileClose(int channel) { Ch(channel).Samples = new float[0]; }
+        public void FileRewind(int channel) { Ch(channel).Position = 0; }
+        public void FileForward(int channel) { Ch(channel).Position = Ch(channel).Samples.Length; }
+        public void FileGoToTime(int channel, float seconds) { FileGoToSample(channel, (uint)ToSample(channel, seconds)); }
+        public void FileGoToSample(int channel, uint sample) { Ch(channel).Position = (int)Math.Min(sample, Ch(channel).Samples.Length); }
+        public void FilePlaySegmentTime(int channel, float start_seconds, float stop_seconds) { Walk(channel, ToSample(channel, start_seconds), ToSample(channel, stop_seconds)); }
+        public void FilePlaySegmentSample(int channel, uint start_sample, uint stop_sample) { Walk(channel, start_sample, stop_sample); }
+        public void FileFilterSegmentTime(int channel, float start_seconds, float stop_seconds) { Walk(channel, ToSample(channel, start_seconds), ToSample(channel, stop_seconds)); }
+        public void FileFilterSegmentSample(int channel, uint start_sample, uint stop_sample) { Walk(channel, start_sample, stop_sample); }
+        public void FileProcessSegmentTime(int channel, float start_seconds, float stop_seconds) { Walk(channel, ToSample(channel, start_seconds), ToSample(channel, stop_seconds)); }
+        public void FileProcessSegmentSample(int channel, uint start_sample, uint stop_sample) { Walk(channel, start_sample, stop_sample); }
+
+        public void FileStep(int numFFTSteps)
+        {
+            foreach (int channel in channels.Keys.Where(k => channels[k].Samples.Length > 0).ToList())
+                Walk(channel, Ch(channel).Position, Ch(channel).Position + (long)numFFTSteps * FFTSize(channel));
+        }
+
+        public void ResetOverloadCount() { foreach (Channel c in channels.Values) c.OverloadCount = 0; }
         public void SetAverageSize(int channel_ext, int size) { Store("AverageSize." + channel_ext, size); }
         public void ResetAverage(int channel_ext) { Store("Average." + channel_ext, "Reset"); }
         public void SetPeakHold(int channel_ext, int peak_hold_type) { Store("PeakHold." + channel_ext, peak_hold_type); }
@@ -66,12 +154,12 @@ namespace SpectraPLUS_DTAutomationLib
         public void LoadCalibrationFile(int channel, string short_cal_filename) { throw new NotImplementedException(); }
         public void SaveCalibrationFile(int channel, string cal_filename) { throw new NotImplementedException(); }
         public void CalibrateToExternalSource(int channel, float source_level) { throw new NotImplementedException(); }
-        public void GetCurrentFileTime(int channel, out float seconds) { throw new NotImplementedException(); }
-        public void GetTotalFileTime(int channel, out float seconds) { throw new NotImplementedException(); }
-        public void GetCurrentFileSample(int channel, out uint sample) { throw new NotImplementedException(); }
-        public void GetTotalFileSamples(int channel, out uint samples) { throw new NotImplementedException(); }
-        public void GetFFTCount(int channel, out int fftcount) { throw new NotImplementedException(); }
-        public void GetOverloadCount(int channel, out int overloadcount) { throw new NotImplementedException(); }
+        public void GetCurrentFileTime(int channel, out float seconds) { seconds = Ch(channel).Position / (float)RateOf(channel); }
+        public void GetTotalFileTime(int channel, out float seconds) { seconds = Ch(channel).Samples.Length / (float)RateOf(channel); }
+        public void GetCurrentFileSample(int channel, out uint sample) { sample = (uint)Ch(channel).Position; }
+        public void GetTotalFileSamples(int channel, out uint samples) { samples = (uint)Ch(channel).Samples.Length; }
+        public void GetFFTCount(int channel, out int fftcount) { fftcount = Ch(channel).FFTCount; }
+        public void GetOverloadCount(int channel, out int overloadcount) { overloadcount = Ch(channel).OverloadCount; }
         public void GetPeakFrequency(int channel_ext, out float freq) { throw new NotImplementedException(); }
         public void GetPeakFrequencyNth(int channel_ext, int peak_number, out float freq) { throw new NotImplementedException(); }
         public void GetPeakFrequencyNthSpan(int channel_ext, int peak_number, float startHz, float stopHz, out float freq) { throw new NotImplementedException(); }
@@ -91,15 +179,15 @@ namespace SpectraPLUS_DTAutomationLib
         public void GetSINADSpan(int channel_ext, float startHz, float stopHz, out float sinad) { throw new NotImplementedException(); }
         public void GetMarkerFrequency(int channel_ext, int marker, out float freq) { throw new NotImplementedException(); }
         public void GetMarkerAmplitude(int channel_ext, int marker, out float amplitude) { throw new NotImplementedException(); }
-        public void ConvertTimeToSample(int channel, float time_seconds, out uint sample) { throw new NotImplementedException(); }
-        public void ConvertSampleToTime(int channel, uint sample, out float time_seconds) { throw new NotImplementedException(); }
-        public void GetTimeSeriesValueFromTime(int channel, float time_seconds, out float value) { throw new NotImplementedException(); }
-        public void GetTimeSeriesValueFromSample(int channel, uint sample, out float value) { throw new NotImplementedException(); }
-        public void GetMaxTimeSeriesValueInSegment(int channel, uint startSample, uint stopSample, out float value) { throw new NotImplementedException(); }
-        public void GetMinTimeSeriesValueInSegment(int channel, uint startSample, uint stopSample, out float value) { throw new NotImplementedException(); }
-        public void GetTimeSeriesFromFile(int channel, ref Array psaTimes, ref Array psaData) { throw new NotImplementedException(); }
-        public void GetTimeSeriesFromFileSegmentSample(int channel, uint startSample, uint stopSample, ref Array psaTimes, ref Array psaData) { throw new NotImplementedException(); }
-        public void GetTimeSeriesFromFileSegmentTime(int channel, float startSecs, float stopSecs, ref Array psaTimes, ref Array psaData) { throw new NotImplementedException(); }
+        public void ConvertTimeToSample(int channel, float time_seconds, out uint sample) { sample = (uint)ToSample(channel, time_seconds); }
+        public void ConvertSampleToTime(int channel, uint sample, out float time_seconds) { time_seconds = sample / (float)RateOf(channel); }
+        public void GetTimeSeriesValueFromTime(int channel, float time_seconds, out float value) { value = Ch(channel).Samples[ToSample(channel, time_seconds)]; }
+        public void GetTimeSeriesValueFromSample(int channel, uint sample, out float value) { value = Ch(channel).Samples[sample]; }
+        public void GetMaxTimeSeriesValueInSegment(int channel, uint startSample, uint stopSample, out float value) { value = Ch(channel).Samples[(int)startSample..(int)stopSample].Max(); }
+        public void GetMinTimeSeriesValueInSegment(int channel, uint startSample, uint stopSample, out float value) { value = Ch(channel).Samples[(int)startSample..(int)stopSample].Min(); }
+        public void GetTimeSeriesFromFile(int channel, ref Array psaTimes, ref Array psaData) { Series(channel, 0, Ch(channel).Samples.Length, ref psaTimes, ref psaData); }
+        public void GetTimeSeriesFromFileSegmentSample(int channel, uint startSample, uint stopSample, ref Array psaTimes, ref Array psaData) { Series(channel, (int)startSample, (int)stopSample, ref psaTimes, ref psaData); }
+        public void GetTimeSeriesFromFileSegmentTime(int channel, float startSecs, float stopSecs, ref Array psaTimes, ref Array psaData) { Series(channel, ToSample(channel, startSecs), ToSample(channel, stopSecs), ref psaTimes, ref psaData); }
         public void GetSpectrumMinFrequency(int channel_ext, out float freq) { throw new NotImplementedException(); }
         public void GetSpectrumMaxFrequency(int channel_ext, out float freq) { throw new NotImplementedException(); }
         public void GetSpectrumValue(int channel_ext, float freqHz, out float value) { throw new NotImplementedException(); }
@@ -146,14 +234,20 @@ namespace SpectraPLUS_DTAutomationLib
         public void RecordEnable(int channel) { Store("RecordChannel." + channel, "Enable"); }
         public void RecordDisable(int channel) { Store("RecordChannel." + channel, "Disable"); }
         public void SetRunControl(int run_mode, int fft_limit, float time_limit_secs, float start_delay_secs) { Store("RunControl", run_mode, fft_limit, time_limit_secs, start_delay_secs); }
-        public void FileCutTime(int channel, float start_seconds, float stop_seconds) { throw new NotImplementedException(); }
-        public void FileCutSamples(int channel, int start_sample, int stop_sample) { throw new NotImplementedException(); }
-        public void FileCopyTime(int channel, float start_seconds, float stop_seconds) { throw new NotImplementedException(); }
-        public void FileCopySamples(int channel, int start_sample, int stop_sample) { throw new NotImplementedException(); }
-        public void FilePasteTime(int channel, float paste_position_seconds) { throw new NotImplementedException(); }
-        public void FilePasteSamples(int channel, int paste_position_sample) { throw new NotImplementedException(); }
-        public void FileMuteTime(int channel, float start_seconds, float stop_seconds) { throw new NotImplementedException(); }
-        public void FileMuteSamples(int channel, int start_sample, int stop_sample) { throw new NotImplementedException(); }
+        public void FileCutTime(int channel, float start_seconds, float stop_seconds) { FileCutSamples(channel, ToSample(channel, start_seconds), ToSample(channel, stop_seconds)); }
+
+        public void FileCutSamples(int channel, int start_sample, int stop_sample)
+        {
+            FileCopySamples(channel, start_sample, stop_sample);
+            Edit(channel, Ch(channel).Samples.Take(start_sample).Concat(Ch(channel).Samples.Skip(stop_sample)));
+        }
+
+        public void FileCopyTime(int channel, float start_seconds, float stop_seconds) { FileCopySamples(channel, ToSample(channel, start_seconds), ToSample(channel, stop_seconds)); }
+        public void FileCopySamples(int channel, int start_sample, int stop_sample) { clipboard = Ch(channel).Samples[start_sample..stop_sample]; }
+        public void FilePasteTime(int channel, float paste_position_seconds) { FilePasteSamples(channel, ToSample(channel, paste_position_seconds)); }
+        public void FilePasteSamples(int channel, int paste_position_sample) { Edit(channel, Ch(channel).Samples.Take(paste_position_sample).Concat(clipboard).Concat(Ch(channel).Samples.Skip(paste_position_sample))); }
+        public void FileMuteTime(int channel, float start_seconds, float stop_seconds) { FileMuteSamples(channel, ToSample(channel, start_seconds), ToSample(channel, stop_seconds)); }
+        public void FileMuteSamples(int channel, int start_sample, int stop_sample) { Array.Clear(Ch(channel).Samples, start_sample, stop_sample - start_sample); }
         public void OpenGenerator() { Store("Generator", "Open"); }
         public void CloseGenerator() { Store("Generator", "Close"); }
         public void SetGeneratorFreq(int channel_sig, float freqHz) { Store("GeneratorFreq." + channel_sig, freqHz); }

@@ -51,6 +51,16 @@ namespace SPAxnCOMservDT.Tests
             return Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer));
         }
 
+        // Reads until the text ends as given, for answers sent in several pieces.
+        public string ReadUntil(string end)
+        {
+            string text = "";
+            var buffer = new byte[1024];
+            while (!text.EndsWith(end))
+                text += Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer));
+            return text;
+        }
+
         public float Number(string command) => float.Parse(Ask(command), CultureInfo.InvariantCulture);
 
         public float[] Array()

@@ -90,7 +90,7 @@ namespace SpectraPLUS_DTAutomationLib
                 float[] block = Block(c.Samples, i, size);
                 c.FFTCount++;
                 c.OverloadCount += block.Count(x => Math.Abs(x) >= 1);
-                float[] signal = block.Select(x => x * c.Calibration).ToArray();
+                float[] signal = Calibrated(channel, block);
                 float[] amp = Analyse(signal, RateOf(channel)).Amp;
                 c.PeakHold = c.PeakHold?.Length == amp.Length ? c.PeakHold.Zip(amp, Math.Max).ToArray() : amp;
                 c.Energy += signal.Sum(x => (double)x * x);
@@ -125,9 +125,15 @@ namespace SpectraPLUS_DTAutomationLib
             return new float[FFTSize(channel)];
         }
 
+        private float[] Calibrated(int channel, float[] samples)
+        {
+            float factor = Ch(channel).Calibration;
+            return samples.Select(x => x * factor).ToArray();
+        }
+
         private float[] Signal(int channel)
         {
-            return Raw(channel).Select(x => x * Ch(channel).Calibration).ToArray();
+            return Calibrated(channel, Raw(channel));
         }
 
         private static Spectrum Analyse(float[] block, float rate)
@@ -426,7 +432,7 @@ namespace SpectraPLUS_DTAutomationLib
         public void GetLeqValues(int channel, out float LeqT, out float Leq, out float Lsel, out float Lpk, out float Lmax, out float Lmin, out float L10, out float L50, out float L90)
         {
             Channel c = Ch(channel);
-            float[] all = c.Samples.Length > 0 ? c.Samples.Select(x => x * c.Calibration).ToArray() : Signal(channel);
+            float[] all = c.Samples.Length > 0 ? Calibrated(channel, c.Samples) : Signal(channel);
             float[] levels = all.Chunk(FFTSize(channel)).Select(Level).OrderByDescending(l => l).ToArray();
             LeqT = Level(Signal(channel));
             Leq = Level(all);

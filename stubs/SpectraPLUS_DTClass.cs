@@ -89,7 +89,7 @@ namespace SpectraPLUS_DTAutomationLib
             {
                 float[] block = Block(c.Samples, i, size);
                 c.FFTCount++;
-                c.OverloadCount += block.Count(x => Math.Abs(x) >= 1);
+                c.OverloadCount += block.Count(x => Math.Abs(x) >= 32767 / 32768f);
                 float[] signal = Calibrated(channel, block);
                 float[] amp = Analyse(signal, RateOf(channel)).Amp;
                 c.PeakHold = c.PeakHold?.Length == amp.Length ? c.PeakHold.Zip(amp, Math.Max).ToArray() : amp;
@@ -119,7 +119,7 @@ namespace SpectraPLUS_DTAutomationLib
         private float[] Raw(int channel)
         {
             if (Ch(channel).Samples.Length > 0)
-                return Block(Ch(channel).Samples, Ch(channel).Position, FFTSize(channel));
+                return Block(Ch(channel).Samples, Math.Max(0, Math.Min(Ch(channel).Position, Ch(channel).Samples.Length - FFTSize(channel))), FFTSize(channel));
             if (settings.GetValueOrDefault("Generator") == "Run")
                 return Generator(channel, tones.ContainsKey(channel) ? tones[channel] : Sine(channel, Setting("GeneratorFreq." + channel, 1000)));
             return new float[FFTSize(channel)];
@@ -197,7 +197,7 @@ namespace SpectraPLUS_DTAutomationLib
         // The local maxima above DC inside the span, highest first.
         private static List<int> Peaks(Spectrum s, float startHz, float stopHz)
         {
-            return Span(s, startHz, stopHz).Where(k => k > 0 && k < s.Amp.Length - 1 && s.Amp[k] > s.Amp[k - 1] && s.Amp[k] >= s.Amp[k + 1]).OrderByDescending(k => s.Amp[k]).ToList();
+            return Span(s, startHz, stopHz).Where(k => k > 0 && k < s.Amp.Length - 1 && s.Amp[k] >= s.Amp[k - 1] && s.Amp[k] >= s.Amp[k + 1]).OrderByDescending(k => s.Amp[k]).ToList();
         }
 
         private static float PeakFrequency(Spectrum s, int number, float startHz, float stopHz)
@@ -212,16 +212,23 @@ namespace SpectraPLUS_DTAutomationLib
 
         private static float TotalPower(Spectrum s, float startHz, float stopHz)
         {
-            return (float)(10 * Math.Log10(Span(s, startHz, stopHz).Sum(k => Power(s, k))));
+            return (float)(10 * Math.Log10(Sum(s, Span(s, startHz, stopHz))));
         }
 
-        // The powers the distortion measures rest on: the highest peak, DC, the peak's harmonics and the total.
+        // The powers the distortion measures rest on: the highest peak, the bins other than it and DC, the peak's harmonics,
+        // the total, the bins other than the peak, and the noise: the bins other than DC, the peak and its harmonics.
         private static double[] Powers(Spectrum s, float startHz, float stopHz)
         {
             int[] bins = Span(s, startHz, stopHz);
             int f = Peaks(s, startHz, stopHz)[0];
-            double harmonics = bins.Where(k => k > f && k % f == 0 && k < s.Amp.Length - 1).Sum(k => Power(s, k));
-            return new[] { Power(s, f), bins.Contains(0) ? Power(s, 0) : 0, harmonics, bins.Sum(k => Power(s, k)) };
+            int[] others = bins.Where(k => k != f).ToArray();
+            int[] harmonics = others.Where(k => k > f && k % f == 0 && k < s.Amp.Length - 1).ToArray();
+            return new[] { Power(s, f), Sum(s, others.Where(k => k > 0)), Sum(s, harmonics), Sum(s, bins), Sum(s, others), Sum(s, others.Where(k => k > 0).Except(harmonics)) };
+        }
+
+        private static double Sum(Spectrum s, IEnumerable<int> bins)
+        {
+            return bins.Sum(k => Power(s, k));
         }
 
         private static float Thd(double[] powers)
@@ -347,7 +354,7 @@ namespace SpectraPLUS_DTAutomationLib
         public void GetTHD_NSpan(int channel_ext, float startHz, float stopHz, out float thd_n)
         {
             double[] p = Powers(Current(channel_ext), startHz, stopHz);
-            thd_n = (float)(100 * Math.Sqrt((p[3] - p[0] - p[1]) / p[0]));
+            thd_n = (float)(100 * Math.Sqrt(p[1] / p[0]));
         }
 
         public void GetIMD(int channel_ext, out float imd)
@@ -362,7 +369,7 @@ namespace SpectraPLUS_DTAutomationLib
         public void GetSNRSpan(int channel_ext, float startHz, float stopHz, out float snr)
         {
             double[] p = Powers(Current(channel_ext), startHz, stopHz);
-            snr = (float)(10 * Math.Log10(p[0] / (p[3] - p[0] - p[1] - p[2])));
+            snr = (float)(10 * Math.Log10(p[0] / p[5]));
         }
 
         public void GetSINAD(int channel_ext, out float sinad) { GetSINADSpan(channel_ext, 0, All, out sinad); }
@@ -370,7 +377,7 @@ namespace SpectraPLUS_DTAutomationLib
         public void GetSINADSpan(int channel_ext, float startHz, float stopHz, out float sinad)
         {
             double[] p = Powers(Current(channel_ext), startHz, stopHz);
-            sinad = (float)(10 * Math.Log10(p[3] / (p[3] - p[0])));
+            sinad = (float)(10 * Math.Log10(p[3] / p[4]));
         }
 
         public void GetMarkerFrequency(int channel_ext, int marker, out float freq)

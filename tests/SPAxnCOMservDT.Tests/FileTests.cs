@@ -25,6 +25,7 @@ namespace SPAxnCOMservDT.Tests
             Assert.Equal(0.15425f, server.Number("GetCurrentFileTime*0"), 5);
             server.Send("FileForward*0");
             Assert.Equal(4000, server.Number("GetCurrentFileSample*0"));
+            Assert.InRange(server.Number("GetPeakFrequency*0"), 4000 / (10 * MathF.PI) - 8000 / 1024f, 4000 / (10 * MathF.PI) + 8000 / 1024f);
             Assert.Equal(800, server.Number("ConvertTimeToSample*0,0.1"));
             Assert.Equal(0.05f, server.Number("ConvertSampleToTime*0,400"));
 
@@ -38,6 +39,12 @@ namespace SPAxnCOMservDT.Tests
             Assert.Equal(4000, server.Number("GetCurrentFileSample*0"));
             server.Send("ResetOverloadCount");
             Assert.Equal(0, server.Number("GetOverloadCount*0"));
+
+            string clipped = server.Path("clipped.wav");
+            using (var writer = new WaveFileWriter(clipped, new WaveFormat(8000, 16, 1)))
+                writer.WriteSamples(Enumerable.Range(0, 800).Select(i => Math.Clamp(2 * MathF.Sin(2 * MathF.PI * i / 80), -1, 1)).ToArray(), 0, 800);
+            server.Send("FileOpen*0," + clipped, "FileStep*2");
+            Assert.Equal(10 * 2 * 27, server.Number("GetOverloadCount*0"));
         }
 
         [Fact]

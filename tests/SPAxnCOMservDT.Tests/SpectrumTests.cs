@@ -39,6 +39,7 @@ namespace SPAxnCOMservDT.Tests
             Assert.Equal(0, server.Number("GetSpectrumMinFrequency*0"));
             Assert.Equal(24000, server.Number("GetSpectrumMaxFrequency*0"));
 
+            Assert.InRange(server.Number("GetSNR*0"), 100, float.MaxValue);
             server.Send("GetPhaseInSpan*0,1500,1500");
             Assert.Equal(new[] { 1500f }, server.Array());
             Assert.Equal(-90f, server.Array()[0], 2);
@@ -50,6 +51,8 @@ namespace SPAxnCOMservDT.Tests
 
             server.Send("StopGenerator");
             Assert.Equal(float.NegativeInfinity, server.Number("GetSpectrumValue*0,1500"));
+            Assert.Equal(46.875f, server.Number("GetPeakFrequency*0"));
+            Assert.Equal(float.NegativeInfinity, server.Number("GetPeakAmplitude*0"));
         }
 
         [Fact]

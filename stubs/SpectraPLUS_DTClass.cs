@@ -94,13 +94,18 @@ namespace SpectraPLUS_DTAutomationLib
                 float[] amp = Analyse(signal, RateOf(channel)).Amp;
                 c.PeakHold = c.PeakHold?.Length == amp.Length ? c.PeakHold.Zip(amp, Math.Max).ToArray() : amp;
                 c.Energy += signal.Sum(x => (double)x * x);
-                if (settings.GetValueOrDefault("Triggering") == "Enable" && signal.Max() >= Setting("TriggerThreshold", 1))
+                if (settings.GetValueOrDefault("Triggering") == "Enable" && Alerting(signal))
                 {
                     triggers++;
                     c.TriggerSeries = signal;
                 }
                 c.Position = (int)Math.Min(i + size, c.Samples.Length);
             }
+        }
+
+        private bool Alerting(float[] signal)
+        {
+            return signal.Max() >= Setting("TriggerThreshold", 1);
         }
 
         // The generator's output: the sum of the tones given, each a frequency and a level.
@@ -118,11 +123,13 @@ namespace SpectraPLUS_DTAutomationLib
         // The channel's current block: its file at the position, else the generator wired back while it runs, else silence.
         private float[] Raw(int channel)
         {
-            if (Ch(channel).Samples.Length > 0)
-                return Block(Ch(channel).Samples, Math.Max(0, Math.Min(Ch(channel).Position, Ch(channel).Samples.Length - FFTSize(channel))), FFTSize(channel));
+            float[] samples = Ch(channel).Samples;
+            int size = FFTSize(channel);
+            if (samples.Length > 0)
+                return Block(samples, Math.Max(0, Math.Min(Ch(channel).Position, samples.Length - size)), size);
             if (settings.GetValueOrDefault("Generator") == "Run")
                 return Generator(channel, tones.ContainsKey(channel) ? tones[channel] : Sine(channel, Setting("GeneratorFreq." + channel, 1000)));
-            return new float[FFTSize(channel)];
+            return new float[size];
         }
 
         private float[] Calibrated(int channel, float[] samples)
@@ -189,6 +196,11 @@ namespace SpectraPLUS_DTAutomationLib
             return Math.Clamp((int)Math.Round(hz / s.BinHz), 0, s.Amp.Length - 1);
         }
 
+        private int MarkerBin(Spectrum s, int channel, int marker)
+        {
+            return Nearest(s, Setting("MarkerFreq." + channel + "." + marker, 0));
+        }
+
         private static int[] Span(Spectrum s, float startHz, float stopHz)
         {
             return Enumerable.Range(0, s.Amp.Length).Where(k => k * s.BinHz >= startHz && k * s.BinHz <= stopHz).ToArray();
@@ -222,8 +234,9 @@ namespace SpectraPLUS_DTAutomationLib
             int[] bins = Span(s, startHz, stopHz);
             int f = Peaks(s, startHz, stopHz)[0];
             int[] others = bins.Where(k => k != f).ToArray();
+            int[] beyondDc = others.Where(k => k > 0).ToArray();
             int[] harmonics = others.Where(k => k > f && k % f == 0 && k < s.Amp.Length - 1).ToArray();
-            return new[] { Power(s, f), Sum(s, others.Where(k => k > 0)), Sum(s, harmonics), Sum(s, bins), Sum(s, others), Sum(s, others.Where(k => k > 0).Except(harmonics)) };
+            return new[] { Power(s, f), Sum(s, beyondDc), Sum(s, harmonics), Sum(s, bins), Sum(s, others), Sum(s, beyondDc.Except(harmonics)) };
         }
 
         private static double Sum(Spectrum s, IEnumerable<int> bins)
@@ -383,13 +396,13 @@ namespace SpectraPLUS_DTAutomationLib
         public void GetMarkerFrequency(int channel_ext, int marker, out float freq)
         {
             Spectrum s = Current(channel_ext);
-            freq = Nearest(s, Setting("MarkerFreq." + channel_ext + "." + marker, 0)) * s.BinHz;
+            freq = MarkerBin(s, channel_ext, marker) * s.BinHz;
         }
 
         public void GetMarkerAmplitude(int channel_ext, int marker, out float amplitude)
         {
             Spectrum s = Current(channel_ext);
-            amplitude = DbOf(s, Nearest(s, Setting("MarkerFreq." + channel_ext + "." + marker, 0)));
+            amplitude = DbOf(s, MarkerBin(s, channel_ext, marker));
         }
 
         public void ConvertTimeToSample(int channel, float time_seconds, out uint sample) { sample = (uint)ToSample(channel, time_seconds); }
@@ -444,7 +457,7 @@ namespace SpectraPLUS_DTAutomationLib
             LeqT = Level(Signal(channel));
             Leq = Level(all);
             Lsel = Leq + (float)(10 * Math.Log10(all.Length / (double)RateOf(channel)));
-            Lpk = (float)(20 * Math.Log10(all.Max(x => Math.Abs(x))));
+            Lpk = Db(all.Max(x => Math.Abs(x)));
             Lmax = levels.First();
             Lmin = levels.Last();
             L10 = levels[(int)(0.1 * (levels.Length - 1))];
@@ -577,6 +590,6 @@ namespace SpectraPLUS_DTAutomationLib
         public void GetPeakHoldTotalPower(int channel_ext, int weighting, out float power) { power = TotalPower(Held(channel_ext), 0, All); }
         public void GetCSEL(int channel, out float csel) { csel = (float)(10 * Math.Log10(Ch(channel).Energy / RateOf(channel))); }
         public void ResetCSEL() { foreach (Channel c in channels.Values) c.Energy = 0; }
-        public void GetAlertState(int channel_ext, out int state) { state = Signal(channel_ext).Max() >= Setting("TriggerThreshold", 1) ? 1 : 0; }
+        public void GetAlertState(int channel_ext, out int state) { state = Alerting(Signal(channel_ext)) ? 1 : 0; }
     }
 }

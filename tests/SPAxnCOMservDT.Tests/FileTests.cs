@@ -4,10 +4,10 @@ namespace SPAxnCOMservDT.Tests
 {
     public class FileTests
     {
-        internal static string Wav(Server server, string name, int rate, int count, Func<int, float> wave)
+        internal static string Wav(Server server, string name, int rate, int count, Func<int, float> wave, int bits = 32)
         {
             string path = server.Path(name);
-            using (var writer = new WaveFileWriter(path, WaveFormat.CreateIeeeFloatWaveFormat(rate, 1)))
+            using (var writer = new WaveFileWriter(path, bits == 16 ? new WaveFormat(rate, 16, 1) : WaveFormat.CreateIeeeFloatWaveFormat(rate, 1)))
                 writer.WriteSamples(Enumerable.Range(0, count).Select(wave).ToArray(), 0, count);
             return path;
         }
@@ -40,10 +40,7 @@ namespace SPAxnCOMservDT.Tests
             server.Send("ResetOverloadCount");
             Assert.Equal(0, server.Number("GetOverloadCount*0"));
 
-            string clipped = server.Path("clipped.wav");
-            using (var writer = new WaveFileWriter(clipped, new WaveFormat(8000, 16, 1)))
-                writer.WriteSamples(Enumerable.Range(0, 800).Select(i => Math.Clamp(2 * MathF.Sin(2 * MathF.PI * i / 80), -1, 1)).ToArray(), 0, 800);
-            server.Send("FileOpen*0," + clipped, "FileStep*2");
+            server.Send("FileOpen*0," + Wav(server, "clipped.wav", 8000, 800, i => Math.Clamp(2 * MathF.Sin(2 * MathF.PI * i / 80), -1, 1), 16), "FileStep*2");
             Assert.Equal(10 * 2 * 27, server.Number("GetOverloadCount*0"));
         }
 

@@ -39,12 +39,21 @@ namespace SPAxnCOMservDT
 
                 // Incoming data from the client.
                 byte[] bytes = null;
+                string unfinished = String.Empty;
 
                 while (true)
                 {
                     bytes = new byte[1024];
                     int numByte = sender.Receive(bytes);
-                    string data = Encoding.ASCII.GetString(bytes, 0, numByte);
+                    if (numByte == 0)
+                    {
+                        sender.Close();
+                        sender = listener.Accept();
+                        unfinished = String.Empty;
+                    }
+                    string data = unfinished + Encoding.ASCII.GetString(bytes, 0, numByte);
+                    unfinished = data.Substring(data.LastIndexOf('\t') + 1);
+                    data = data.Substring(0, data.Length - unfinished.Length);
                     string[] datas = data.Split(new char[] { '\t' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (string s in datas)
                     {
@@ -52,9 +61,11 @@ namespace SPAxnCOMservDT
                         string[] paras = s.Split(new char[] { '*' });
                         if (paras.Length > 1)
                             parameters = paras[1].Split(new char[] { ',' }).ToList();
+                        else
+                            parameters = new List<string>();
                         if (paras[0].StartsWith("Init"))
                         {
-                            if (!String.IsNullOrEmpty(parameters[1]))
+                            if (parameters.Count > 1 && !String.IsNullOrEmpty(parameters[1]))
                             {
                                 int level = Int32.Parse(parameters[0]);
                                 logger = new Logger("SPAxnCOMservDT", parameters[1], (LogLevel)level);
@@ -77,6 +88,7 @@ namespace SPAxnCOMservDT
                             {
                                 if (logger != null)
                                     logger.Error(e.Message, e.StackTrace);
+                                AnswerAsBeforeInit(paras[0]);
                             }
                         }
                     }
@@ -86,11 +98,25 @@ namespace SPAxnCOMservDT
             {
                 if (logger != null)
                     logger.Error(e.Message, "");
+                else
+                    Console.WriteLine(e.Message);
             }
+        }
+
+        // A getter whose parameters or call failed sends the value it sends before Init, so that its client isn't left waiting.
+        static void AnswerAsBeforeInit(string name)
+        {
+            ISpectraPLUS_DT created = analyzer;
+            analyzer = null;
+            if (apiFunctions.ContainsKey(name))
+                apiFunctions[name]();
+            analyzer = created;
         }
 
         static void SendArrayOfFloat(Array arr)
         {
+            if (arr == null)
+                arr = new float[0];
             byte[] tempBuffer = new byte[arr.Length * 4];
             byte[] count = BitConverter.GetBytes(tempBuffer.Length);
             sender.Send(count);
@@ -912,15 +938,7 @@ namespace SPAxnCOMservDT
             float lZI = 0.0f;
             if (analyzer != null)
                 analyzer.GetLeqValues(Int32.Parse(parameters[0]), out lAF, out lAS, out lAI, out lCF, out lCS, out lCI, out lZF, out lZS, out lZI);
-            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0}", lAF)));
-            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0}", lAS)));
-            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0}", lAI)));
-            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0}", lCF)));
-            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0}", lCS)));
-            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0}", lCI)));
-            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0}", lZF)));
-            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0}", lZS)));
-            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0}", lZI)));
+            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0},{1},{2},{3},{4},{5},{6},{7},{8}", lAF, lAS, lAI, lCF, lCS, lCI, lZF, lZS, lZI)));
         }
 
         static void IsRunning()

@@ -12,20 +12,19 @@ namespace SPAxnCOMservDT.Tests
         public readonly string Folder = Directory.CreateTempSubdirectory("spaxn").FullName;
         public readonly string FirstLine;
         private readonly Process process;
-        private readonly TcpClient client;
-        private readonly NetworkStream stream;
+        private readonly int port;
+        private TcpClient client;
+        private NetworkStream stream;
 
         public Server(bool init = true)
         {
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             process = Start(port.ToString());
             FirstLine = process.StandardOutput.ReadLine();
-            client = new TcpClient("localhost", port);
-            stream = client.GetStream();
-            stream.ReadTimeout = 10000;
+            Connect();
             if (init)
                 Send("Init*0," + Path("server.log"));
         }
@@ -39,9 +38,18 @@ namespace SPAxnCOMservDT.Tests
             return Process.Start(info);
         }
 
+        // Closes this client's connection, if any, and connects anew as the next client.
+        public void Connect()
+        {
+            client?.Dispose();
+            client = new TcpClient("localhost", port);
+            stream = client.GetStream();
+            stream.ReadTimeout = 10000;
+        }
+
         public string Path(string name) => System.IO.Path.Combine(Folder, name);
 
-        // Writes the commands at once: the server reads at most 1024 bytes at a time.
+        // Writes the commands at once, each ended by a tab.
         public void Send(params string[] commands) => stream.Write(Encoding.ASCII.GetBytes(string.Join("\t", commands) + "\t"));
 
         public string Ask(string command)
@@ -49,16 +57,6 @@ namespace SPAxnCOMservDT.Tests
             Send(command);
             var buffer = new byte[1024];
             return Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer));
-        }
-
-        // Reads until the text ends as given, for answers sent in several pieces.
-        public string ReadUntil(string end)
-        {
-            string text = "";
-            var buffer = new byte[1024];
-            while (!text.EndsWith(end))
-                text += Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer));
-            return text;
         }
 
         public float Number(string command) => float.Parse(Ask(command), CultureInfo.InvariantCulture);

@@ -9,6 +9,8 @@ namespace SPAxnCOMservDT.Tests
             {
                 Assert.Matches(@"^Waiting for a connection on port \d+\.\.\.$", server.FirstLine);
                 Assert.Equal("0", server.Ask("IsRunning"));
+                server.Connect();
+                Assert.Equal("0", server.Ask("IsRunning"));
             }
             foreach (var args in new[] { new string[0], new[] { "port" } })
             {
@@ -31,6 +33,8 @@ namespace SPAxnCOMservDT.Tests
             using var quiet = new Server(false);
             quiet.Send("Init*0,", "Run");
             Assert.Equal("1", quiet.Ask("IsRunning"));
+            quiet.Send("Init*0", "Init", "Run");
+            Assert.Equal("1", quiet.Ask("IsRunning"));
         }
 
         [Fact]
@@ -45,6 +49,12 @@ namespace SPAxnCOMservDT.Tests
             Assert.Single(lines);
             Assert.Contains("\tError\tSPAxnCOMservDT\t", lines[0]);
             Assert.Contains("SetMode", lines[0]);
+
+            Assert.Equal("0", server.Ask("GetTotalFileSamples*zero"));
+            server.Send("GetSpectrum*zero");
+            Assert.Empty(server.Array());
+            Assert.Empty(server.Array());
+            Assert.Contains("GetSpectrum", File.ReadAllLines(log)[2]);
         }
 
         [Theory]

@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Text.RegularExpressions;
 
 namespace SPAxnCOMservDT.Tests
 {
@@ -109,10 +108,7 @@ namespace SPAxnCOMservDT.Tests
         public void LevelsAndAlertFollowTheFile()
         {
             using var server = Steps();
-            // The nine levels come one after another with nothing between them; all are negative here,
-            // so each starts with its sign. The metadata sent after them marks their end.
-            server.Send("SetMetadata*0,end", "GetLeqValues*0", "GetMetadata*0");
-            float[] levels = Regex.Matches(server.ReadUntil("end"), @"-[\d.]+").Select(m => float.Parse(m.Value, CultureInfo.InvariantCulture)).ToArray();
+            float[] levels = server.Ask("GetLeqValues*0").Split(',').Select(l => float.Parse(l, CultureInfo.InvariantCulture)).ToArray();
             float leq = 10 * MathF.Log10(0.065f);
             Assert.Equal(new[] { -9.0309f, leq, leq - 3.0103f, -6.0206f, -9.0309f, -23.0103f, -9.0309f, -9.0309f, -23.0103f }, levels, (a, b) => MathF.Abs(a - b) < 0.001f);
 

@@ -927,18 +927,18 @@ namespace SPAxnCOMservDT
 
         static void GetLeqValues()
         {
-            float lAF = 0.0f;
-            float lAS = 0.0f;
-            float lAI = 0.0f;
-            float lCF = 0.0f;
-            float lCS = 0.0f;
-            float lCI = 0.0f;
-            float lZF = 0.0f;
-            float lZS = 0.0f;
-            float lZI = 0.0f;
+            float leqT = 0.0f;
+            float leq = 0.0f;
+            float lsel = 0.0f;
+            float lpk = 0.0f;
+            float lmax = 0.0f;
+            float lmin = 0.0f;
+            float l10 = 0.0f;
+            float l50 = 0.0f;
+            float l90 = 0.0f;
             if (analyzer != null)
-                analyzer.GetLeqValues(Int32.Parse(parameters[0]), out lAF, out lAS, out lAI, out lCF, out lCS, out lCI, out lZF, out lZS, out lZI);
-            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0},{1},{2},{3},{4},{5},{6},{7},{8}", lAF, lAS, lAI, lCF, lCS, lCI, lZF, lZS, lZI)));
+                analyzer.GetLeqValues(Int32.Parse(parameters[0]), out leqT, out leq, out lsel, out lpk, out lmax, out lmin, out l10, out l50, out l90);
+            sender.Send(Encoding.ASCII.GetBytes(String.Format("{0},{1},{2},{3},{4},{5},{6},{7},{8}", leqT, leq, lsel, lpk, lmax, lmin, l10, l50, l90)));
         }
 
         static void IsRunning()
